@@ -1,0 +1,26 @@
+#region Using Directives
+
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+using System.Runtime.Serialization.Json;
+using BlackjackStreakGame.Datatypes;
+
+#endregion
+
+namespace BlackjackStreakClient.ServiceEndpoints
+{
+	/// <summary>
+	/// Service endpoint for returning information about the game's configuration at the current time.
+	/// </summary>
+	public class GameStateInfoEndpoint : ServiceEndpoint<GameStateInfo>
+	{
+		/// <summary>
+		/// Initializes a new instance of the GameStateInfoEndpoint class.
+		/// </summary>
+		public GameStateInfoEndpoint()
+			: base("gameplay/state", RequestType.GET)
+		{
+		}
+	}
+}

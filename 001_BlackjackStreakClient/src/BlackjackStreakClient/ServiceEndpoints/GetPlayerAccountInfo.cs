@@ -1,0 +1,24 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+
+using BlackjackStreakGame.Datatypes;
+
+namespace BlackjackStreakClient.ServiceEndpoints
+{
+    public class GetPlayerAccountInfo : ServiceEndpoint<PlayerAccountInfo>
+    {
+        public GetPlayerAccountInfo() : base("players/", ServiceEndpoint<PlayerAccountInfo>.RequestType.GET) { }
+
+        public override void Start(object context, string parameters = null)
+        {
+            if (parameters == null)
+            {
+                throw new Exception("Must provide user name");
+            }
+            base.Start(context, parameters);
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Windows.Data;
+using System.Windows;
+
+namespace BlackjackStreakPhone
+{
+    public class FacebookProfileImageConverter : IValueConverter
+    {
+        #region IValueConverter Members
+
+
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+
+            string result = value.ToString();
+
+
+            return "http://graph.facebook.com/" + result + "/picture";
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            string result = (string)value;
+            if (result != "")
+            {
+                string[] resultChars = result.Split('/');
+
+                foreach (string stringResult in resultChars)
+                {
+                    if (stringResult != "http:" && stringResult != "graph.facebook.com" && stringResult != "picture")
+                        return stringResult;
+                }
+            }
+
+            return "";
+        }
+
+        #endregion
+    }
+}
