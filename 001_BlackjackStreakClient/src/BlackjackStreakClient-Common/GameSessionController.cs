@@ -42,7 +42,7 @@ namespace BlackjackStreakClient
             GlobalState.GameModel.LocalPlayer.CurrentHand.StandardBlackjackTotal = GlobalState.GameModel.LocalPlayer.CurrentHand.CalculateStandardBlackjackTotal();
             if (GlobalState.GameModel.GamePhase == GameSession.GamePhaseValue.PlayingHand && GlobalState.GameModel.LocalPlayer.CurrentHand.StandardBlackjackTotal > 21)
             {
-                GlobalState.GameModel.LocalPlayer.CurrentHand.Result = Hand.HandResult.BUST;
+                GlobalState.GameModel.LocalPlayer.CurrentHand.Result = Hand.HandResult.Bust;
                 HandComplete();
             }
             UpdateAvailableMenuOptions();
@@ -57,7 +57,7 @@ namespace BlackjackStreakClient
                 {
                     GlobalStateController.AddHighScore(GlobalState.GameModel.LocalPlayer.ScoreCtx);
                 }
-                bool handOver = GlobalState.GameModel.LocalPlayer.CurrentHand.Result != Hand.HandResult.IN_PROGRESS;
+                bool handOver = GlobalState.GameModel.LocalPlayer.CurrentHand.Result != Hand.HandResult.None;
                 dealer.EndGame(new IDealer.EndGameComplete(EndGameComplete), handOver, null);
             }
         }
@@ -209,7 +209,7 @@ namespace BlackjackStreakClient
             GlobalState.GameModel.LocalPlayer.HandActions.Clear();
             GlobalState.GameModel.LocalPlayer.Hands.Clear();
             Hand newHand = new Hand();
-            newHand.Result = Hand.HandResult.IN_PROGRESS;
+            newHand.Result = Hand.HandResult.None;
             GlobalState.GameModel.LocalPlayer.Hands.Add(newHand);
             GlobalState.GameModel.LocalPlayer.CurrentHand = GlobalState.GameModel.LocalPlayer.Hands[0];
             dealer.NewHand(new IDealer.NewHandComplete(NewHandComplete), LetItRide);
@@ -248,7 +248,7 @@ namespace BlackjackStreakClient
         public void Stand()
         {
             if (GlobalState.GameModel.GamePhase != GameSession.GamePhaseValue.PlayingHand) return;
-            GlobalState.GameModel.LocalPlayer.CurrentHand.Result = Hand.HandResult.STOOD;
+            GlobalState.GameModel.LocalPlayer.CurrentHand.Result = Hand.HandResult.Stood;
             HandComplete();
         }
 
@@ -266,9 +266,9 @@ namespace BlackjackStreakClient
             ReportHitAction();
             GlobalState.GameModel.LocalPlayer.CurrentHand.DoubledDown = true;
             UpdateGameState();
-            if (GlobalState.GameModel.LocalPlayer.CurrentHand.Result == Hand.HandResult.IN_PROGRESS)
+            if (GlobalState.GameModel.LocalPlayer.CurrentHand.Result == Hand.HandResult.None)
             {
-                GlobalState.GameModel.LocalPlayer.CurrentHand.Result = Hand.HandResult.STOOD;
+                GlobalState.GameModel.LocalPlayer.CurrentHand.Result = Hand.HandResult.Stood;
                 HandComplete();
                 UpdateGameState();
             }
@@ -283,7 +283,7 @@ namespace BlackjackStreakClient
         private void SplitComplete(List<Card> cards)
         {
             Hand newHand = new Hand();
-            newHand.Result = Hand.HandResult.IN_PROGRESS;
+            newHand.Result = Hand.HandResult.None;
             Card splitCard = GlobalState.GameModel.LocalPlayer.CurrentHand.Cards[1];
             newHand.Cards.Add(splitCard);
             GlobalState.GameModel.LocalPlayer.CurrentHand.Cards.Remove(splitCard);

@@ -7,7 +7,7 @@ namespace BlackjackStreakGame.Common
 {
     public class NetworkTimeClient
     {
-        private readonly Uri NetworkTimeURI = new Uri("http://time.windows.com", UriKind.Absolute);
+        public static Uri NetworkTimeURI = new Uri("http://time.windows.com", UriKind.Absolute);
         
 
         public DateTime CurrentTimeUtc = DateTime.UtcNow;

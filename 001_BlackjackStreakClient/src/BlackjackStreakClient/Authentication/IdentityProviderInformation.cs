@@ -4,10 +4,7 @@ using System;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
-using System.Windows.Resources;
 
 #endregion
 

@@ -5,8 +5,6 @@ using System.Runtime.Serialization.Json;
 using System.Xml.Serialization;
 using System.IO;
 using System.Collections.ObjectModel;
-using System.Windows.Resources;
-using System.Net.Browser;
 using BlackjackStreakGame.Datatypes;
 using System.Xml.Linq;
 using System.Xml;

@@ -1,11 +1,7 @@
 using System;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Media.Animation;
 using System.Runtime.Serialization.Json;
 using System.Net;
-using System.Windows.Resources;
-using System.Net.Browser;
 using BlackjackStreakGame.Datatypes;
 
 namespace BlackjackStreakClient.Platform

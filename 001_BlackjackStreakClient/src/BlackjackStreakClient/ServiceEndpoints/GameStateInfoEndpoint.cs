@@ -1,8 +1,6 @@
 #region Using Directives
 
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Media.Animation;
 using System.Runtime.Serialization.Json;
 using BlackjackStreakGame.Datatypes;
 

@@ -1,9 +1,6 @@
 #region Using Directives
 
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Media.Animation;
 using System.Runtime.Serialization.Json;
 using System.Collections.Generic;
 using BlackjackStreakGame.Datatypes;
