@@ -9,6 +9,12 @@ namespace BlackjackStreak.Tests
 {
     public class GameLogicTests
     {
+        public GameLogicTests()
+        {
+            // the rules as the service has them (a round's dealer takes the service's Constants)
+            Constants.Values = new Constants();
+        }
+
         private static Card C(Card.FaceValue face)
         {
             return new Card(Card.SuitValue.Spades, face);

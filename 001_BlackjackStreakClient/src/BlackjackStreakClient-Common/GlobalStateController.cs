@@ -34,6 +34,7 @@ namespace BlackjackStreakClient
         {
             GlobalState.GameType = gameType;
             GlobalState.GameModel = new GameSession();
+            GlobalState.Dealer = new OnlineDealer();
             GlobalState.Controller = new GameSessionController();
         }
 
