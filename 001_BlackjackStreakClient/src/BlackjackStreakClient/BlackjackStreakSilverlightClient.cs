@@ -33,7 +33,7 @@ namespace BlackjackStreakClient
 
     public class GameSession
     {
-        public enum GamePhaseValue { PlayFirstGameConfirm, CalculatingScores, WaitingForScores, WaitingForNextGame, PendingGameStart, HandOver, PlayingHand };
+        public enum GamePhaseValue { PlayFirstGameConfirm, CalculatingScores, WaitingForScores, WaitingForNextGame, PendingGameStart, HandOver, PlayingHand, ViewingOfflineLastHand, ViewingOfflineHighScores };
 
         public LocalPlayer LocalPlayer = new LocalPlayer();
         public GameSessionError Error;

@@ -51,9 +51,9 @@ namespace BlackjackStreakPhone
             
             TimeText.Text = t.Minutes.ToString("d1") + " : " + t.Seconds.ToString("d2");
 
-            if (model.GamePhase == GameSession.GamePhaseValue.StartMenu ||
+            if (model.GamePhase == GameSession.GamePhaseValue.PlayFirstGameConfirm ||
                 model.GamePhase == GameSession.GamePhaseValue.ViewingOfflineLastHand ||
-                model.GamePhase == GameSession.GamePhaseValue.Pause ||
+                model.GamePhase == GameSession.GamePhaseValue.WaitingForNextGame ||
                 model.GamePhase == GameSession.GamePhaseValue.ViewingOfflineHighScores
                 )
             {
@@ -61,7 +61,7 @@ namespace BlackjackStreakPhone
             }
 
 
-            if (model.GamePhase == GameSession.GamePhaseValue.Pause)
+            if (model.GamePhase == GameSession.GamePhaseValue.WaitingForNextGame)
             {
                 NextRoundCountdownText.Visibility = Visibility.Visible;
                 NextRoundTextBlock.Visibility = Visibility.Visible;
@@ -75,7 +75,7 @@ namespace BlackjackStreakPhone
 
                 NextRoundCountdownText.Text = t.TotalSeconds.ToString("N0");
 
-            } else if (model.GamePhase == GameSession.GamePhaseValue.Ingame &&
+            } else if (model.GamePhase == GameSession.GamePhaseValue.PlayingHand &&
                 t <= TimeSpan.FromSeconds(6) &&
                 TimeRunningOut.GetCurrentState() != ClockState.Active)
             {
@@ -92,9 +92,9 @@ namespace BlackjackStreakPhone
 
             bool letItRide = LetItRideToggle.IsChecked ?? false;
 
-            if (model.GamePhase == GameSession.GamePhaseValue.Ingame ||
-                model.GamePhase == GameSession.GamePhaseValue.Countdown ||
-                model.GamePhase == GameSession.GamePhaseValue.PostingScore)
+            if (model.GamePhase == GameSession.GamePhaseValue.PlayingHand ||
+                model.GamePhase == GameSession.GamePhaseValue.PendingGameStart ||
+                model.GamePhase == GameSession.GamePhaseValue.HandOver)
             {
                 //update score
                 RoundScoreTitle.Visibility = Visibility.Visible;
@@ -116,7 +116,7 @@ namespace BlackjackStreakPhone
 
 
                 //show history of the hand when not in game
-                if (model.GamePhase != GameSession.GamePhaseValue.Ingame)
+                if (model.GamePhase != GameSession.GamePhaseValue.PlayingHand)
                 {
                     ActionDescriptionList.Visibility = Visibility.Visible;
                     ActionDescriptionList.ItemsSource = GlobalState.GameModel.LocalPlayer.HandActions;
@@ -141,7 +141,7 @@ namespace BlackjackStreakPhone
                 GameMenus[i].Visibility = Visibility.Collapsed;       
          
             // start menu
-            if (model.GamePhase == GameSession.GamePhaseValue.StartMenu)
+            if (model.GamePhase == GameSession.GamePhaseValue.PlayFirstGameConfirm)
             {
               GameStartButtons.Visibility = Visibility.Visible;
             }
@@ -153,7 +153,7 @@ namespace BlackjackStreakPhone
             }
 
             //Pause or high scores
-            if (model.GamePhase == GameSession.GamePhaseValue.Pause ||
+            if (model.GamePhase == GameSession.GamePhaseValue.WaitingForNextGame ||
                 model.GamePhase == GameSession.GamePhaseValue.ViewingOfflineHighScores)
             {
                 if (GlobalState.GameType == GlobalState.GameTypeEnum.OfflineScoresOnly)
@@ -168,7 +168,7 @@ namespace BlackjackStreakPhone
 
 
             // Countdown before the hand
-            if (model.GamePhase == GameSession.GamePhaseValue.Countdown) {
+            if (model.GamePhase == GameSession.GamePhaseValue.PendingGameStart) {
               ProgressBar.Visibility = Visibility.Visible;
               GameplayButtons.Visibility = Visibility.Visible;              
               HitButton.IsEnabled = false;                                          
@@ -178,7 +178,7 @@ namespace BlackjackStreakPhone
               HitBonusText.Text = "";
             }
 
-            if (model.GamePhase == GameSession.GamePhaseValue.Ingame)
+            if (model.GamePhase == GameSession.GamePhaseValue.PlayingHand)
             {
                 GameplayButtons.Visibility = Visibility.Visible;
                 StandButton.IsEnabled = true;
@@ -197,7 +197,7 @@ namespace BlackjackStreakPhone
             }
 
             // only enable deal button in PostingScore if no cooldown is active
-            if (model.GamePhase == GameSession.GamePhaseValue.PostingScore)
+            if (model.GamePhase == GameSession.GamePhaseValue.HandOver)
             {
                 DealButtons.Visibility = Visibility.Visible;
 
@@ -226,8 +226,8 @@ namespace BlackjackStreakPhone
             StreakView.Visibility = Visibility.Collapsed;
 
             // game hand
-            if (model.GamePhase == GameSession.GamePhaseValue.PostingScore ||
-                model.GamePhase == GameSession.GamePhaseValue.Ingame)
+            if (model.GamePhase == GameSession.GamePhaseValue.HandOver ||
+                model.GamePhase == GameSession.GamePhaseValue.PlayingHand)
             {
                 GameHand.Visibility = Visibility.Visible;
                 ActionDescriptionList.Visibility = Visibility.Visible;
@@ -291,7 +291,7 @@ namespace BlackjackStreakPhone
 
             // Start menu and offline views → offline high scores
             if (model.GamePhase == GameSession.GamePhaseValue.ViewingOfflineLastHand ||
-                model.GamePhase == GameSession.GamePhaseValue.StartMenu ||
+                model.GamePhase == GameSession.GamePhaseValue.PlayFirstGameConfirm ||
                 model.GamePhase == GameSession.GamePhaseValue.ViewingOfflineHighScores) {
               HighScoreTitle.Text = "PERSONAL BEST";
               HighScoreTitle.Visibility = Visibility.Visible;
@@ -299,7 +299,7 @@ namespace BlackjackStreakPhone
               OfflineHighScores.AddHighScoreList(LocalHighScoreStore.HighScores);
             }
 
-            if (model.GamePhase == GameSession.GamePhaseValue.Pause) {                
+            if (model.GamePhase == GameSession.GamePhaseValue.WaitingForNextGame) {                
                 HighScoreTitle.Visibility = Visibility.Visible;        
 
                 if (GlobalState.GameType == GlobalState.GameTypeEnum.OnlineScores)

@@ -149,13 +149,13 @@ namespace BlackjackStreakPhone
             settings.ShareLocationData = ShareLocationCheckbox.IsChecked == true;
             if (oldval && !settings.ShareLocationData)
             {
-                Platform.Location.Stop();
+                BlackjackStreakClient.Platform.Location.Stop();
             }
             else
             {
                 if (!oldval && settings.ShareLocationData)
                 {
-                    Platform.Location.StaticInitialize();
+                    BlackjackStreakClient.Platform.Location.StaticInitialize();
                 }
             }
             GlobalState.ShareLocation = settings.ShareLocationData;

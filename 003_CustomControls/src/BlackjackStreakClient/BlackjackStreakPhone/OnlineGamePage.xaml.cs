@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using BlackjackStreakClient;
 using Microsoft.Phone.Controls;
-using BlackjackStreakClient.GlobalState;
 
 namespace BlackjackStreakPhone
 {
@@ -22,7 +21,7 @@ namespace BlackjackStreakPhone
         protected override void OnNavigatedTo(System.Windows.Navigation.NavigationEventArgs e)
         {
             base.OnNavigatedTo(e);
-            GlobalStateController.CreateNewGame(GameTypeEnum.Online);
+            GlobalStateController.CreateNewGame(GlobalState.GameTypeEnum.OnlineScores);
             GameSessionView.Error += new GameSessionViewControl.ErrorHandler(GameSessionView_Error);
 
             GameSessionView.Visibility = Visibility.Visible;
