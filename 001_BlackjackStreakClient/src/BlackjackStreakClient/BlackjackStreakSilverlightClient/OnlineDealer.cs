@@ -66,7 +66,7 @@ namespace BlackjackStreakClient
             if (Result.EndTime <= GlobalState.Time.UtcNow)
             {
                 // the round is over: ask again when the next one starts
-                nextRoundTimer = new Timer(NextRoundTimer_Tick, null, untilNextRound > TimeSpan.Zero ? untilNextRound : TimeSpan.Zero, Timeout.InfiniteTimeSpan);
+                nextRoundTimer = new Timer(NextRoundTimer_Tick, null, (int)Math.Max(0, untilNextRound.TotalMilliseconds), Timeout.Infinite);
                 return;
             }
 
