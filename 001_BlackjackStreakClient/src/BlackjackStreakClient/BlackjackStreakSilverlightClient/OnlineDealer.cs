@@ -160,22 +160,27 @@ namespace BlackjackStreakClient
             callback(cards, LetItRide);
         }
 
+        /// <summary>
+        /// Deals one more card to the current hand, for a hit or a double down.
+        /// </summary>
+        private Card DealToHand(GameAction.ActionType action)
+        {
+            Card card = Deal(1)[0];
+            cardCount++;
+            Record(action, 1);
+            return card;
+        }
+
         public override void Hit(IDealer.HitComplete callback)
         {
             if (RoundEnded()) return;
-            List<Card> cards = Deal(1);
-            cardCount++;
-            Record(GameAction.ActionType.Hit, 1);
-            callback(cards[0]);
+            callback(DealToHand(GameAction.ActionType.Hit));
         }
 
         public override void DoubleDown(IDealer.DoubleDownComplete callback)
         {
             if (RoundEnded()) return;
-            List<Card> cards = Deal(1);
-            cardCount++;
-            Record(GameAction.ActionType.DoubleDown, 1);
-            callback(cards[0]);
+            callback(DealToHand(GameAction.ActionType.DoubleDown));
         }
 
         public override void Split(IDealer.SplitComplete callback)
