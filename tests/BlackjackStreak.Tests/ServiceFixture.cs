@@ -3,13 +3,13 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using BlackjackStreakClient;
 using BlackjackStreakClient.Authentication;
 using BlackjackStreakClient.Platform;
 using BlackjackStreakClient.ServiceEndpoints;
 using BlackjackStreakGame.Common;
+using OnlineGame;
 using Xunit;
 
 namespace BlackjackStreak.Tests
@@ -56,22 +56,13 @@ namespace BlackjackStreak.Tests
         }
 
         /// <summary>
-        /// Signs in as the phone's browser and SignIn do: the provider's page notifies the token response.
+        /// Signs in as the console start does, as the phone's browser and SignIn do (BrowserSignIn).
         /// </summary>
         public async Task SignInAs(string user)
         {
-            TaskCompletionSource<GetIdentityProviderListEventArgs> providers = new TaskCompletionSource<GetIdentityProviderListEventArgs>();
-            JSONIdentityProviderDiscoveryClient discovery = new JSONIdentityProviderDiscoveryClient();
-            discovery.GetIdentityProviderListCompleted += (s, e) => providers.TrySetResult(e);
-            discovery.GetIdentityProviderListAsync(new Uri(BaseURI + "identityproviders"));
-            GetIdentityProviderListEventArgs list = await providers.Task.WaitAsync(Wait);
-            Assert.Null(list.Error);
-            IdentityProviderInformation facebook = Assert.Single(list.IdentityProviderList);
-            Assert.Equal("Facebook", facebook.Name);
-
-            string page = await new WebClient().DownloadStringTaskAsync(facebook.LoginUrl + "?user=" + user);
-            string notified = Regex.Match(page, @"window\.external\.notify\('(.*)'\)").Groups[1].Value;
-            Store.RequestSecurityTokenResponse = JSONSerialize.FromJSon<RequestSecurityTokenResponse>(notified);
+            TaskCompletionSource<Exception> done = new TaskCompletionSource<Exception>();
+            BrowserSignIn.Start(BaseURI, user, Store, error => done.TrySetResult(error));
+            Assert.Null(await done.Task.WaitAsync(Wait));
         }
 
         /// <summary>

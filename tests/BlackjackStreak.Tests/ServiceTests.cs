@@ -27,6 +27,15 @@ namespace BlackjackStreak.Tests
         [Fact]
         public async Task SignInStoresTheTokenOfANewPlayerWithNoNickname()
         {
+            TaskCompletionSource<GetIdentityProviderListEventArgs> providers = new TaskCompletionSource<GetIdentityProviderListEventArgs>();
+            JSONIdentityProviderDiscoveryClient discovery = new JSONIdentityProviderDiscoveryClient();
+            discovery.GetIdentityProviderListCompleted += (s, e) => providers.TrySetResult(e);
+            discovery.GetIdentityProviderListAsync(new Uri(service.BaseURI + "identityproviders"));
+            GetIdentityProviderListEventArgs list = await providers.Task.WaitAsync(ServiceFixture.Wait);
+            Assert.Null(list.Error);
+            IdentityProviderInformation facebook = Assert.Single(list.IdentityProviderList);
+            Assert.Equal("Facebook", facebook.Name);
+
             await service.SignInAs("signin-test");
 
             Assert.NotNull(TokenValidator.GetFacebookToken(service.Store.SecurityToken));
