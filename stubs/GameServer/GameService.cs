@@ -181,12 +181,7 @@ namespace BlackjackStreakService
 
         private Answer SignInPage(Uri url)
         {
-            string user = null;
-            foreach (string pair in url.Query.TrimStart('?').Split('&'))
-            {
-                if (pair.StartsWith("user="))
-                    user = Uri.UnescapeDataString(pair.Substring(5));
-            }
+            string user = ValueOf(url.Query.TrimStart('?'), "user");
             if (string.IsNullOrEmpty(user))
                 user = Guid.NewGuid().ToString("N");
 
@@ -214,13 +209,7 @@ namespace BlackjackStreakService
         {
             if (authorization == null || !authorization.StartsWith("OAuth "))
                 return null;
-            string userID = null;
-            foreach (string claim in authorization.Substring(6).Split('&'))
-            {
-                int separator = claim.IndexOf('=');
-                if (separator > 0 && Uri.UnescapeDataString(claim.Substring(0, separator)) == NameIdentifierClaim)
-                    userID = Uri.UnescapeDataString(claim.Substring(separator + 1));
-            }
+            string userID = ValueOf(authorization.Substring(6), NameIdentifierClaim);
             if (string.IsNullOrEmpty(userID))
                 return null;
 
@@ -231,6 +220,20 @@ namespace BlackjackStreakService
                 players.Add(userID, player);
             }
             return player;
+        }
+
+        /// <summary>
+        /// The value of name in URL-encoded name=value pairs joined by '&amp;' (a query or a token's claims), or null.
+        /// </summary>
+        private static string ValueOf(string pairs, string name)
+        {
+            foreach (string pair in pairs.Split('&'))
+            {
+                int separator = pair.IndexOf('=');
+                if (separator > 0 && Uri.UnescapeDataString(pair.Substring(0, separator)) == name)
+                    return Uri.UnescapeDataString(pair.Substring(separator + 1));
+            }
+            return null;
         }
 
         private Player PlayerNamed(string nickname)
@@ -246,7 +249,7 @@ namespace BlackjackStreakService
                 Nickname = player.Nickname,
                 IdentityProvider = "Facebook",
                 IdentityUserID = player.UserID,
-                TopScore = ScoresOf(player).Select(s => s.Score).DefaultIfEmpty(0).Max(),
+                TopScore = TopScoreOf(player),
             };
         }
 
@@ -331,6 +334,11 @@ namespace BlackjackStreakService
             return kept.Where(k => k.Player == player).Select(k => k.Entry);
         }
 
+        private int TopScoreOf(Player player)
+        {
+            return ScoresOf(player).Select(s => s.Score).DefaultIfEmpty(0).Max();
+        }
+
         private static List<OnlineHighScoreListEntry> Best(IEnumerable<OnlineHighScoreListEntry> scores, int count)
         {
             return scores.OrderByDescending(s => s.Score).Take(count).ToList();
@@ -375,7 +383,7 @@ namespace BlackjackStreakService
                 Nickname = p.Nickname,
                 IdentityProvider = "Facebook",
                 IdentityUserID = p.UserID,
-                TopScore = ScoresOf(p).Select(s => s.Score).DefaultIfEmpty(0).Max(),
+                TopScore = TopScoreOf(p),
                 MeanScore = (int)ScoresOf(p).Select(s => s.Score).DefaultIfEmpty(0).Average(),
                 RealName = p.Nickname,
             }).ToList();

@@ -62,10 +62,10 @@ namespace BlackjackStreakClient
             gameState = Result;
             Constants.Values = Result.Constants;
 
-            TimeSpan untilNextRound = Result.NextRoundStartTime - GlobalState.Time.UtcNow;
             if (Result.EndTime <= GlobalState.Time.UtcNow)
             {
                 // the round is over: ask again when the next one starts
+                TimeSpan untilNextRound = Result.NextRoundStartTime - GlobalState.Time.UtcNow;
                 nextRoundTimer = new Timer(NextRoundTimer_Tick, null, (int)Math.Max(0, untilNextRound.TotalMilliseconds), Timeout.Infinite);
                 return;
             }
