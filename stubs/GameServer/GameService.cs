@@ -1,4 +1,5 @@
-// Stand-in for the Blackjack Streak web service: the calls of shared/SERVICE.md, answered from memory.
+// Stand-in for the Blackjack Streak web service: the calls of the client's ServiceEndpoints, sign-in parts and
+// NetworkTimeClient, answered from memory.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

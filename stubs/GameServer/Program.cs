@@ -1,6 +1,6 @@
 // Stand-in for the Blackjack Streak web service, its Facebook sign-in (through an access control service),
-// the time server and the location lookup: answers the calls of shared/SERVICE.md on 127.0.0.1 from what it
-// holds in memory. Not the real service.
+// the time server and the location lookup: answers the calls of the client's ServiceEndpoints, sign-in parts and
+// NetworkTimeClient on 127.0.0.1 from what it holds in memory (GameService.Handle). Not the real service.
 using System;
 using System.Globalization;
 using System.Net;
