@@ -153,11 +153,32 @@ namespace BlackjackStreak.Tests
             Assert.Single(model.LocalPlayer.Hands);
             Assert.Equal(cards, model.LocalPlayer.CurrentHand.Cards.Count);
 
+            // a double down that busts the first of two split hands leaves the second one to play
+            foreach (Deck deck in model.Cards.Decks)
+                deck.Cards = Enumerable.Repeat(new Card(Card.SuitValue.Spades, Card.FaceValue.Eight), 52).ToList();
+            controller.NewHand(false);
+            controller.Split();
+            controller.DoubleDown();
+            Assert.Equal(Hand.HandResult.Bust, model.LocalPlayer.Hands[0].Result);
+            Assert.Same(model.LocalPlayer.Hands[1], model.LocalPlayer.CurrentHand);
+            Assert.Equal(Hand.HandResult.None, model.LocalPlayer.CurrentHand.Result);
+            Assert.Equal(GameSession.GamePhaseValue.PlayingHand, model.GamePhase);
+            controller.Stand();
+
             // a deal asked for after the round's end is not dealt
             model.RoundEnd = GlobalState.Time.UtcNow.AddSeconds(-1);
             controller.NewHand(false);
             Assert.Empty(model.LocalPlayer.CurrentHand.Cards);
             Assert.Equal(GameSession.GamePhaseValue.CalculatingScores, model.GamePhase);
+
+            // the scores asked for, then the next round started before they arrive: it is not sent back to waiting
+            model.RoundEnd = GlobalState.Time.UtcNow - Constants.Values.TimeBetweenRounds - Constants.Values.StatsCalculationTime;
+            controller.Tick();
+            controller.Tick();
+            Assert.Equal(GameSession.GamePhaseValue.PendingGameStart, model.GamePhase);
+            GlobalState.OnlineTopScores = null;
+            Run(() => { }, () => GlobalState.OnlineTopScores != null, "the scores did not arrive");
+            Assert.NotEqual(GameSession.GamePhaseValue.WaitingForNextGame, model.GamePhase);
         }
 
         [Fact]

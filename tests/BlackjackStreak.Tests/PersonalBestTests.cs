@@ -40,14 +40,22 @@ namespace BlackjackStreak.Tests
             Assert.Equal(new[] { 200, 100, 50 }, LocalHighScoreStore.HighScores.Select(e => e.Score));
             Assert.Equal(100, GlobalState.GameModel.LocalPlayer.LastHighScore.Score);
 
-            ObservableCollection<OfflineHighScoreListEntry> written;
+            Assert.Equal(new[] { 200, 100, 50 }, Written().Select(e => e.Score));
+            Assert.All(Written(), e => Assert.Equal(3, e.TotalHandsPlayed));
+
+            // ten are kept: a score that ranks tenth is written, one that ranks eleventh is not
+            foreach (int score in new[] { 300, 400, 500, 600, 700, 800, 10, 5 })
+                GlobalStateController.AddHighScore(Round(score));
+            Assert.Equal(new[] { 800, 700, 600, 500, 400, 300, 200, 100, 50, 10 }, Written().Select(e => e.Score));
+        }
+
+        private static ObservableCollection<OfflineHighScoreListEntry> Written()
+        {
             using (IsolatedStorageFile iso = IsolatedStorageFile.GetUserStoreForApplication())
             using (Stream s = iso.OpenFile("LocalHighScore.xml", FileMode.Open))
             {
-                written = XMLSerialize.XMLStreamToObservableListVersioned<OfflineHighScoreListEntry>(4, s);
+                return XMLSerialize.XMLStreamToObservableListVersioned<OfflineHighScoreListEntry>(4, s);
             }
-            Assert.Equal(new[] { 200, 100, 50 }, written.Select(e => e.Score));
-            Assert.All(written, e => Assert.Equal(3, e.TotalHandsPlayed));
         }
 
         [Fact]

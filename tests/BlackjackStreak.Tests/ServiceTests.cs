@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Device.Location;
 using System.Linq;
 using System.Net;
+using System.Threading;
 using System.Threading.Tasks;
 using BlackjackStreakClient;
 using BlackjackStreakClient.Authentication;
@@ -10,6 +11,7 @@ using BlackjackStreakClient.Platform;
 using BlackjackStreakClient.ServiceEndpoints;
 using BlackjackStreakGame.Common;
 using BlackjackStreakGame.Datatypes;
+using OnlineGame;
 using Xunit;
 
 namespace BlackjackStreak.Tests
@@ -123,6 +125,40 @@ namespace BlackjackStreak.Tests
             EndpointError notJson = await Assert.ThrowsAsync<EndpointError>(
                 () => ServiceFixture.Request(new ServiceEndpoint<MeRequestInfo>("", ServiceEndpoint<MeRequestInfo>.RequestType.GET)));
             Assert.Equal(HttpStatusCode.BadRequest, notJson.Status);
+        }
+
+        [Fact]
+        public void AnEndpointCallsBackOnceForEachAnswer()
+        {
+            SynchronizationContext testContext = SynchronizationContext.Current;
+            UiThread ui = new UiThread(TimeSpan.FromMilliseconds(30));
+            List<string> calls = new List<string>();
+            try
+            {
+                // the same endpoint started again completes once for each start
+                GetTopScoresSummaryEndpoint top = new GetTopScoresSummaryEndpoint();
+                top.RequestComplete += (result, context) => calls.Add("complete");
+                top.Error += (status, error) => calls.Add("error");
+                for (int start = 1; start <= 2; start++)
+                {
+                    top.Start(null);
+                    Assert.True(ui.Run(() => { }, () => calls.Count >= start, ServiceFixture.Wait));
+                }
+                Assert.Equal(new[] { "complete", "complete" }, calls);
+
+                // an answer that is not JSON is an error only, not also a completion
+                calls.Clear();
+                ServiceEndpoint<MeRequestInfo> notJson = new ServiceEndpoint<MeRequestInfo>("", ServiceEndpoint<MeRequestInfo>.RequestType.GET);
+                notJson.RequestComplete += (result, context) => calls.Add("complete");
+                notJson.Error += (status, error) => calls.Add("error");
+                notJson.Start(null);
+                Assert.True(ui.Run(() => { }, () => calls.Count > 0, ServiceFixture.Wait));
+                Assert.Equal(new[] { "error" }, calls);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(testContext);
+            }
         }
     }
 }

@@ -99,7 +99,8 @@ namespace BlackjackStreakClient
         {
             GlobalState.OnlineHighScores = scores;
             GlobalState.OnlineTopScores = summary;
-            GlobalState.GameModel.GamePhase = GameSession.GamePhaseValue.WaitingForNextGame;
+            if (GlobalState.GameModel.GamePhase == GameSession.GamePhaseValue.WaitingForScores)
+                GlobalState.GameModel.GamePhase = GameSession.GamePhaseValue.WaitingForNextGame;
         }
 
         private void ReportHitAction()
@@ -262,11 +263,12 @@ namespace BlackjackStreakClient
 
         private void DoubleDownComplete(Card card)
         {
+            Hand doubledHand = GlobalState.GameModel.LocalPlayer.CurrentHand;
             GlobalState.GameModel.LocalPlayer.CurrentHand.Cards.Add(card);
             ReportHitAction();
             GlobalState.GameModel.LocalPlayer.CurrentHand.DoubledDown = true;
             UpdateGameState();
-            if (GlobalState.GameModel.LocalPlayer.CurrentHand.Result == Hand.HandResult.None)
+            if (doubledHand.Result == Hand.HandResult.None)
             {
                 GlobalState.GameModel.LocalPlayer.CurrentHand.Result = Hand.HandResult.Stood;
                 HandComplete();

@@ -72,7 +72,7 @@ namespace BlackjackStreakClient.Platform
         /// </summary>
         private static void WriteHighScores()
         {
-            IsolatedStorageFile iso = IsolatedStorageFile.GetUserStoreForApplication();
+            using (IsolatedStorageFile iso = IsolatedStorageFile.GetUserStoreForApplication())
             using (IsolatedStorageFileStream stream = iso.CreateFile(LocalHighScoreStore.FILENAME))
             {
                 if (stream != null)
@@ -102,7 +102,7 @@ namespace BlackjackStreakClient.Platform
                 ii++;
             }
 
-            if (ii < (LocalHighScoreStore.MAXWRITEHIGHSCORES - 1))
+            if (ii < LocalHighScoreStore.MAXWRITEHIGHSCORES)
             {
                 // Insert new high score 
                 _HighScores.Insert(ii, newEntry);

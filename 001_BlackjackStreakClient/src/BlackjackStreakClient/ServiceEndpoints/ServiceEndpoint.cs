@@ -183,6 +183,7 @@ namespace BlackjackStreakClient.ServiceEndpoints
                 {
                     Error(HttpStatusCode.BadRequest, new Exception("Bad result from server", ex));
                 }
+                return;
             }
 
             RequestComplete(info, context);
@@ -205,6 +206,8 @@ namespace BlackjackStreakClient.ServiceEndpoints
             // Set the async handler appropriately (either for GET or POST.)
             if (requestType == ServiceEndpoint<T>.RequestType.GET)
             {
+                this.client.Client.DownloadStringCompleted -=
+                    new DownloadStringCompletedEventHandler(client_DownloadStringCompleted);
                 this.client.Client.DownloadStringCompleted +=
                     new DownloadStringCompletedEventHandler(client_DownloadStringCompleted);
 
@@ -212,6 +215,8 @@ namespace BlackjackStreakClient.ServiceEndpoints
             }
             else
             {
+                this.client.Client.UploadStringCompleted -=
+                    new UploadStringCompletedEventHandler(client_UploadStringCompleted);
                 this.client.Client.UploadStringCompleted +=
                     new UploadStringCompletedEventHandler(client_UploadStringCompleted);
 
@@ -242,6 +247,8 @@ namespace BlackjackStreakClient.ServiceEndpoints
             // Set the async handler appropriately (either for GET or POST.)
             if (requestType == ServiceEndpoint<T>.RequestType.GET)
             {
+                this.client.Client.DownloadStringCompleted -=
+                    new DownloadStringCompletedEventHandler(client_DownloadStringCompleted);
                 this.client.Client.DownloadStringCompleted +=
                     new DownloadStringCompletedEventHandler(client_DownloadStringCompleted);
 
@@ -249,6 +256,8 @@ namespace BlackjackStreakClient.ServiceEndpoints
             }
             else
             {
+                this.client.Client.UploadStringCompleted -=
+                    new UploadStringCompletedEventHandler(client_UploadStringCompleted);
                 this.client.Client.UploadStringCompleted +=
                     new UploadStringCompletedEventHandler(client_UploadStringCompleted);
 
