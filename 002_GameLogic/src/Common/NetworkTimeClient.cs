@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net;
 using System.Windows;
 
@@ -64,7 +65,7 @@ namespace BlackjackStreakGame.Common
 
             try
             {
-                DateTime serverTime = DateTime.Parse(utime);
+                DateTime serverTime = DateTime.Parse(utime, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
 
                 TimeSpan roundTripTime = DateTime.UtcNow - requestStart;
                 CurrentTimeUtc = serverTime + TimeSpan.FromTicks(roundTripTime.Ticks / 2);

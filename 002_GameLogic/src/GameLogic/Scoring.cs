@@ -96,7 +96,7 @@ namespace BlackjackStreakGame.Common
             GameAction lastAction = null;
 
             //Verify that the first action is a New Hand
-            if (Actions[0].Action != GameAction.ActionType.NewHand || Actions[0].deckIndex != 0 || Actions[0].cardIndex != 0)
+            if (Actions.Count == 0 || Actions[0].Action != GameAction.ActionType.NewHand || Actions[0].deckIndex != 0 || Actions[0].cardIndex != 0)
                 return ReturnErrorScore(GameScore.ValidEnum.Errors);
 
             for (int actionIndex = 0; actionIndex < Actions.Count; actionIndex++)
@@ -115,7 +115,7 @@ namespace BlackjackStreakGame.Common
                     switch (a.Action)
                     {
                         case GameAction.ActionType.Hit:
-                            if (h.Cards.Count > Constants.Values.MaxCardsPerHand)
+                            if (h.Cards.Count >= Constants.Values.MaxCardsPerHand || h.DoubledDown)
                                 return ReturnErrorScore(GameScore.ValidEnum.Errors);
                             break;
 
@@ -125,7 +125,7 @@ namespace BlackjackStreakGame.Common
                             break;
 
                         case GameAction.ActionType.Split:
-                            if (hs.Count >= 4)
+                            if (hs.Count >= 4 || h.Cards.Count != 2 || h.Cards[0].Face != h.Cards[1].Face)
                                 return ReturnErrorScore(GameScore.ValidEnum.Errors);
                             break;
 
