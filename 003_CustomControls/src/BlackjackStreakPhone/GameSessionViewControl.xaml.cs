@@ -497,6 +497,7 @@ namespace BlackjackStreakPhone
 
         private void LetItRideToggle_Checked(object sender, RoutedEventArgs e)
         {
+            EnableLetItRide.Completed -= EnableLetItRide_Completed;
             EnableLetItRide.Completed += EnableLetItRide_Completed;
                                                         
             LetItRideStreakText.Visibility = Visibility.Visible;                                    

@@ -15,6 +15,7 @@ namespace BlackjackStreakPhone
     {
         bool gotFriends;
         bool gotStats;
+        bool failed;
 
         public Friends()
         {
@@ -25,6 +26,7 @@ namespace BlackjackStreakPhone
         {
             gotFriends = false;
             gotStats = false;
+            failed = false;
 
             Progress.Visibility = System.Windows.Visibility.Visible;
 
@@ -69,6 +71,8 @@ namespace BlackjackStreakPhone
 
         void getTopScores_Error(HttpStatusCode Status, Exception Error)
         {
+            if (failed) return;
+            failed = true;
             MessageBox.Show("Failed to gather statistics", "Network unavailable", MessageBoxButton.OK);
             if (NavigationService.CanGoBack)
             {
@@ -104,6 +108,8 @@ namespace BlackjackStreakPhone
 
         void getFriends_Error(HttpStatusCode Status, Exception Error)
         {
+            if (failed) return;
+            failed = true;
             MessageBox.Show("Failed to gather friends information", "Network unavailable", MessageBoxButton.OK);
             if (NavigationService.CanGoBack)
             {

@@ -136,7 +136,6 @@ namespace BlackjackStreakPhone
         void CompleteSignInAndNavigateTo()
         {
             string uri = NavigationUri;
-            NavigationUri = null;
             if (SignIn.SignInRequired())
             {
                 SignInControl.StartSignIn();
@@ -144,6 +143,7 @@ namespace BlackjackStreakPhone
             }
             else
             {
+                NavigationUri = null;
                 NavigateTo(uri);
             }
         }

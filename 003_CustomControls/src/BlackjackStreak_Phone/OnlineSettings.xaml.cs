@@ -71,6 +71,8 @@ namespace BlackjackStreakPhone
                 ShareLocationCheckbox.IsChecked = true;
             }
 
+            SignOutControl.RequestComplete -= new SignOut.SignOutCompleteHandler(SignOutControl_RequestComplete);
+            SignOutControl.Error -= new SignOut.SignOutErrorHandler(SignOutControl_Error);
             SignOutControl.RequestComplete += new SignOut.SignOutCompleteHandler(SignOutControl_RequestComplete);
             SignOutControl.Error += new SignOut.SignOutErrorHandler(SignOutControl_Error);
             SignOutGrid.Visibility = System.Windows.Visibility.Collapsed;

@@ -57,6 +57,8 @@ namespace BlackjackStreakPhone
         // Load sign-out page for FB
         private void NavigateToFBSignoutPage()
         {
+            this.BrowserControl.Navigated -= new EventHandler<System.Windows.Navigation.NavigationEventArgs>(this.SignInWebBrowserControl_Navigated);
+            this.BrowserControl.NavigationFailed -= new System.Windows.Navigation.NavigationFailedEventHandler(this.BrowserControl_NavigationFailed);
             this.BrowserControl.Navigated += new EventHandler<System.Windows.Navigation.NavigationEventArgs>(this.SignInWebBrowserControl_Navigated);
             this.BrowserControl.NavigationFailed += new System.Windows.Navigation.NavigationFailedEventHandler(this.BrowserControl_NavigationFailed);
 
@@ -64,7 +66,7 @@ namespace BlackjackStreakPhone
             string securityToken = TokenValidator.GetFacebookToken(this._rstrStore.SecurityToken);
 
             // Sign out from Facebook by navigating to its logout page
-            string redirectUrl = "https://www.facebook.com/logout.php&access_token=" + securityToken;
+            string redirectUrl = "https://www.facebook.com/logout.php?access_token=" + securityToken;
 
             this.BrowserControl.Navigate(new Uri(redirectUrl, UriKind.Absolute));
         }

@@ -22,6 +22,7 @@ namespace BlackjackStreakPhone
         {
             base.OnNavigatedTo(e);
             GlobalStateController.CreateNewGame(GlobalState.GameTypeEnum.OnlineScores);
+            GameSessionView.Error -= new GameSessionViewControl.ErrorHandler(GameSessionView_Error);
             GameSessionView.Error += new GameSessionViewControl.ErrorHandler(GameSessionView_Error);
 
             GameSessionView.Visibility = Visibility.Visible;

@@ -23,6 +23,8 @@ namespace BlackjackStreakPhone
                 int Index = 1;
                 highScores[0].Index = 1;
                 highScores[0].HighlightEntry = (highScores[0].Nickname == settings.Nickname);
+                if (highScores[0].HighlightEntry)
+                    userHighScorePtr = highScores[0];
                 for (int i = 1; i < highScores.Count; i++)
                 {
                     if (highScores[i - 1].Score != highScores[i].Score)

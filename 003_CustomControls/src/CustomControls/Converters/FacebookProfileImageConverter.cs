@@ -27,7 +27,7 @@ namespace BlackjackStreakPhone
 
                 foreach (string stringResult in resultChars)
                 {
-                    if (stringResult != "http:" && stringResult != "graph.facebook.com" && stringResult != "picture")
+                    if (stringResult != "http:" && stringResult != "" && stringResult != "graph.facebook.com" && stringResult != "picture")
                         return stringResult;
                 }
             }

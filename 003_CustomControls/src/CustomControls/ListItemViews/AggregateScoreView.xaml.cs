@@ -25,6 +25,8 @@ namespace BlackjackStreakPhone
                 int indexCheck = 1;
                 scores[0].Index = 1;
                 scores[0].HighlightEntry = scores[0].Nickname == settings.Nickname;
+                if (scores[0].HighlightEntry)
+                    localPlayerScore = scores[0];
                 for (int i = 1; i < scores.Count; i++)
                 {                    
                     if (scores[i - 1].MeanScore != scores[i].MeanScore)

@@ -28,6 +28,8 @@ namespace BlackjackStreakPhone
                 int indexCheck = 1;
                 highScores[0].Index = 1;
                 highScores[0].HighlightEntry = highScores[0].Nickname == settings.Nickname;
+                if (highScores[0].HighlightEntry)
+                    localPlayerScore = highScores[0];
                 for (int i = 1; i < highScores.Count; i++)
                 {                    
                     if (highScores[i - 1].Score != highScores[i].Score)
