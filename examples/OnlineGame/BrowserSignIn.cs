@@ -36,7 +36,15 @@ namespace OnlineGame
                         completed(page.Error ?? new Exception("The sign-in page notified no token"));
                         return;
                     }
-                    store.RequestSecurityTokenResponse = JSONSerialize.FromJSon<RequestSecurityTokenResponse>(notified.Groups[1].Value);
+                    try
+                    {
+                        store.RequestSecurityTokenResponse = JSONSerialize.FromJSon<RequestSecurityTokenResponse>(notified.Groups[1].Value);
+                    }
+                    catch (Exception ex)
+                    {
+                        completed(ex);
+                        return;
+                    }
                     completed(null);
                 };
                 browser.DownloadStringAsync(new Uri(facebook.LoginUrl + "?user=" + Uri.EscapeDataString(user)));
