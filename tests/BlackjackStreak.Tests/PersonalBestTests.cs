@@ -40,8 +40,9 @@ namespace BlackjackStreak.Tests
             Assert.Equal(new[] { 200, 100, 50 }, LocalHighScoreStore.HighScores.Select(e => e.Score));
             Assert.Equal(100, GlobalState.GameModel.LocalPlayer.LastHighScore.Score);
 
-            Assert.Equal(new[] { 200, 100, 50 }, Written().Select(e => e.Score));
-            Assert.All(Written(), e => Assert.Equal(3, e.TotalHandsPlayed));
+            ObservableCollection<OfflineHighScoreListEntry> written = Written();
+            Assert.Equal(new[] { 200, 100, 50 }, written.Select(e => e.Score));
+            Assert.All(written, e => Assert.Equal(3, e.TotalHandsPlayed));
 
             // ten are kept: a score that ranks tenth is written, one that ranks eleventh is not
             foreach (int score in new[] { 300, 400, 500, 600, 700, 800, 10, 5 })
