@@ -14,32 +14,7 @@ namespace BlackjackStreakGame.Common
         public DateTime CurrentTimeUtc = DateTime.UtcNow;
 
         public delegate void NetworkTimeResponseHandler(Exception e, DateTime UtcTime);
-        private NetworkTimeResponseHandler _RequestCompleted = null;
-        public event NetworkTimeResponseHandler RequestCompleted
-        {
-            add
-            {
-                NetworkTimeResponseHandler initialHandler;
-                NetworkTimeResponseHandler newHandler;
-                do
-                {
-                    initialHandler = _RequestCompleted;
-                    newHandler = (NetworkTimeResponseHandler)Delegate.Combine(initialHandler, value);
-                }
-                while (System.Threading.Interlocked.CompareExchange(ref _RequestCompleted, newHandler, initialHandler) != initialHandler);            
-            }
-            remove
-            {
-                NetworkTimeResponseHandler initialHandler;
-                NetworkTimeResponseHandler newHandler;
-                do
-                {
-                    initialHandler = _RequestCompleted;
-                    newHandler = (NetworkTimeResponseHandler)Delegate.Remove(initialHandler, value);
-                }
-                while (System.Threading.Interlocked.CompareExchange(ref _RequestCompleted, newHandler, initialHandler) != initialHandler);            
-            }
-        }
+        public event NetworkTimeResponseHandler RequestCompleted;
 
         private WebClient client;
         public void GetTime()
@@ -55,8 +30,8 @@ namespace BlackjackStreakGame.Common
         {
             if (e.Error != null)
             {
-                if (_RequestCompleted != null)
-                    _RequestCompleted(e.Error, CurrentTimeUtc);
+                if (RequestCompleted != null)
+                    RequestCompleted(e.Error, CurrentTimeUtc);
                 return;
             }
          
@@ -70,13 +45,13 @@ namespace BlackjackStreakGame.Common
                 TimeSpan roundTripTime = DateTime.UtcNow - requestStart;
                 CurrentTimeUtc = serverTime + TimeSpan.FromTicks(roundTripTime.Ticks / 2);
                 
-                if (_RequestCompleted != null)
-                    _RequestCompleted(null, CurrentTimeUtc);
+                if (RequestCompleted != null)
+                    RequestCompleted(null, CurrentTimeUtc);
             }
             catch (Exception ex)
             {
-                if (_RequestCompleted != null)
-                    _RequestCompleted(ex, CurrentTimeUtc);
+                if (RequestCompleted != null)
+                    RequestCompleted(ex, CurrentTimeUtc);
             }
         }
     }
