@@ -19,9 +19,9 @@ namespace BlackjackStreakClient
             GlobalState.GameModel.SplitAvailable = false;
             if (GlobalState.GameModel.GamePhase == GameSession.GamePhaseValue.PlayingHand)
             {
-                int remainder;
-                int total = GlobalState.GameModel.LocalPlayer.CurrentHand.CalculateStandardBlackjackTotal(out remainder);
-                bool blackjack = (total == 21 && remainder == 0);
+                int softElevens;
+                int total = GlobalState.GameModel.LocalPlayer.CurrentHand.CalculateStandardBlackjackTotal(out softElevens);
+                bool blackjack = (total == 21 && softElevens == 0);
                 GlobalState.GameModel.HitAvailable = !blackjack && GlobalState.GameModel.LocalPlayer.CurrentHand.Cards.Count < Constants.Values.MaxCardsPerHand;
                 if (GlobalState.GameModel.LocalPlayer.CurrentHand.Cards.Count == 2)
                 {

@@ -23,12 +23,12 @@ namespace BlackjackStreakPhone
             string result = (string)value;
             if (result != "")
             {
-                string[] resultChars = result.Split('/');
+                string[] segments = result.Split('/');
 
-                foreach (string stringResult in resultChars)
+                foreach (string segment in segments)
                 {
-                    if (stringResult != "http:" && stringResult != "" && stringResult != "graph.facebook.com" && stringResult != "picture")
-                        return stringResult;
+                    if (segment != "http:" && segment != "" && segment != "graph.facebook.com" && segment != "picture")
+                        return segment;
                 }
             }
 

@@ -16,7 +16,7 @@ namespace BlackjackStreakPhone
 
         public void AddHighScoreList(List<OnlineHighScoreListEntry> highScores)
         {
-            OnlineHighScoreListEntry userHighScorePtr = null;
+            OnlineHighScoreListEntry localPlayerScore = null;
             if (highScores.Count > 0)
             {
                 AppSettings settings = new AppSettings();
@@ -24,7 +24,7 @@ namespace BlackjackStreakPhone
                 highScores[0].Index = 1;
                 highScores[0].HighlightEntry = (highScores[0].Nickname == settings.Nickname);
                 if (highScores[0].HighlightEntry)
-                    userHighScorePtr = highScores[0];
+                    localPlayerScore = highScores[0];
                 for (int i = 1; i < highScores.Count; i++)
                 {
                     if (highScores[i - 1].Score != highScores[i].Score)
@@ -34,8 +34,8 @@ namespace BlackjackStreakPhone
                     if (highScores[i].Nickname == settings.Nickname)
                     {
                         highScores[i].HighlightEntry = true;
-                        if (userHighScorePtr == null)
-                            userHighScorePtr = highScores[i];
+                        if (localPlayerScore == null)
+                            localPlayerScore = highScores[i];
                     }
                     else
                     {
@@ -45,10 +45,10 @@ namespace BlackjackStreakPhone
             }
             HighScoreList.ItemsSource = null;
             HighScoreList.ItemsSource = highScores;
-            if (userHighScorePtr != null)
+            if (localPlayerScore != null)
             {
                 HighScoreList.UpdateLayout();
-                HighScoreList.ScrollIntoView(userHighScorePtr);
+                HighScoreList.ScrollIntoView(localPlayerScore);
             }
         }
     }

@@ -57,9 +57,9 @@ namespace BlackjackStreakPhone
         // Load sign-out page for FB
         private void NavigateToFBSignoutPage()
         {
-            this.BrowserControl.Navigated -= new EventHandler<System.Windows.Navigation.NavigationEventArgs>(this.SignInWebBrowserControl_Navigated);
+            this.BrowserControl.Navigated -= new EventHandler<System.Windows.Navigation.NavigationEventArgs>(this.BrowserControl_Navigated);
             this.BrowserControl.NavigationFailed -= new System.Windows.Navigation.NavigationFailedEventHandler(this.BrowserControl_NavigationFailed);
-            this.BrowserControl.Navigated += new EventHandler<System.Windows.Navigation.NavigationEventArgs>(this.SignInWebBrowserControl_Navigated);
+            this.BrowserControl.Navigated += new EventHandler<System.Windows.Navigation.NavigationEventArgs>(this.BrowserControl_Navigated);
             this.BrowserControl.NavigationFailed += new System.Windows.Navigation.NavigationFailedEventHandler(this.BrowserControl_NavigationFailed);
 
             // Get security token from RequestSecurityTokenResponse object
@@ -78,7 +78,7 @@ namespace BlackjackStreakPhone
         }
 
         // Navigated event handler for WebBrowser control.
-        private void SignInWebBrowserControl_Navigated(object sender, System.Windows.Navigation.NavigationEventArgs e)
+        private void BrowserControl_Navigated(object sender, System.Windows.Navigation.NavigationEventArgs e)
         {
             // Remove RSTR to finish sign-out process
             this._rstrStore.RequestSecurityTokenResponse = null;

@@ -17,9 +17,9 @@ namespace BlackjackStreakPhone
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            Visibility currentVisibiliby = (Visibility)value;
+            Visibility currentVisibility = (Visibility)value;
 
-            if (currentVisibiliby == Visibility.Visible)
+            if (currentVisibility == Visibility.Visible)
                 return true;
             else
                 return false;

@@ -77,9 +77,9 @@ namespace BlackjackStreakClient.Platform
             {
                 if (stream != null)
                 {
-                    XElement ognames = XMLSerialize.ObservableListToXMLVersioned<OfflineHighScoreListEntry>(LocalHighScoreStore.HIGHSCOREFORMATVERSION, _HighScores);
+                    XElement scores = XMLSerialize.ObservableListToXMLVersioned<OfflineHighScoreListEntry>(LocalHighScoreStore.HIGHSCOREFORMATVERSION, _HighScores);
                     XmlWriter writer = XmlWriter.Create(stream);
-                    ognames.WriteTo(writer);
+                    scores.WriteTo(writer);
                     writer.Flush();
                     writer.Close();
                 }
@@ -94,25 +94,25 @@ namespace BlackjackStreakClient.Platform
         {
             LocalHighScoreStore.MostRecentScore = newEntry;
 
-            int ii = 0;
+            int position = 0;
             for (int i = 0; i < _HighScores.Count; i++)
             {
                 if (_HighScores[i].Score < newEntry.Score)
                     break;
-                ii++;
+                position++;
             }
 
-            if (ii < LocalHighScoreStore.MAXWRITEHIGHSCORES)
+            if (position < LocalHighScoreStore.MAXWRITEHIGHSCORES)
             {
                 // Insert new high score 
-                _HighScores.Insert(ii, newEntry);
+                _HighScores.Insert(position, newEntry);
                 if (_HighScores.Count > LocalHighScoreStore.MAXWRITEHIGHSCORES)
                     _HighScores.RemoveAt(_HighScores.Count - 1);
 
                 LocalHighScoreStore.WriteHighScores();
             }
             
-            return ii;
+            return position;
         }
 
     }

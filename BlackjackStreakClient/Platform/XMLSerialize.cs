@@ -96,8 +96,8 @@ namespace BlackjackStreakClient.Platform
                 return result;
             XmlReader xr = XmlReader.Create(s, xrs);
             XElement root = XElement.Load(xr);
-            XAttribute vv = root.Attribute("Version");
-            if (vv.Value == null || vv.Value == "" || Int32.Parse(vv.Value) != version)
+            XAttribute versionAttribute = root.Attribute("Version");
+            if (versionAttribute.Value == null || versionAttribute.Value == "" || Int32.Parse(versionAttribute.Value) != version)
                 return result;
             foreach (XElement xe in root.Elements())
             {

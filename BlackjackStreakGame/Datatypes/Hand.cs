@@ -33,7 +33,7 @@ namespace BlackjackStreakGame.Datatypes
         public int CalculateStandardBlackjackTotal(out int SoftElevens)
         {
             int elevens = 0;
-            int aceShomer = 0;  // how many aces we converted to elevens
+            int acesConvertedToElevens = 0;
             int standardTotal = 0;
             for (int i = 0; i < Cards.Count; i++)
             {
@@ -56,10 +56,10 @@ namespace BlackjackStreakGame.Datatypes
                 i--)
             {
                 standardTotal += 10;
-                aceShomer++;
+                acesConvertedToElevens++;
             }
 
-            SoftElevens = aceShomer;
+            SoftElevens = acesConvertedToElevens;
             return standardTotal;
         }
 
