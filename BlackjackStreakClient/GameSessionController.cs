@@ -29,7 +29,7 @@ namespace BlackjackStreakClient
                     {
                         GlobalState.GameModel.DoubleDownAvailable = true;
                     }
-                    if (GlobalState.GameModel.LocalPlayer.Hands.Count < 4 && GlobalState.GameModel.LocalPlayer.CurrentHand.Cards[0].Face == GlobalState.GameModel.LocalPlayer.CurrentHand.Cards[1].Face)
+                    if (GlobalState.GameModel.LocalPlayer.Hands.Count < Constants.Values.MaxSplitHands && GlobalState.GameModel.LocalPlayer.CurrentHand.Cards[0].Face == GlobalState.GameModel.LocalPlayer.CurrentHand.Cards[1].Face)
                     {
                         GlobalState.GameModel.SplitAvailable = true;
                     }
@@ -278,7 +278,7 @@ namespace BlackjackStreakClient
         
         public void Split()
         {
-            if (GlobalState.GameModel.GamePhase != GameSession.GamePhaseValue.PlayingHand || GlobalState.GameModel.LocalPlayer.Hands.Count >= 4 || GlobalState.GameModel.LocalPlayer.CurrentHand.DoubledDown) return;
+            if (GlobalState.GameModel.GamePhase != GameSession.GamePhaseValue.PlayingHand || GlobalState.GameModel.LocalPlayer.Hands.Count >= Constants.Values.MaxSplitHands || GlobalState.GameModel.LocalPlayer.CurrentHand.DoubledDown) return;
             dealer.Split(new IDealer.SplitComplete(SplitComplete));
         }
 

@@ -125,7 +125,7 @@ namespace BlackjackStreakGame.Common
                             break;
 
                         case GameAction.ActionType.Split:
-                            if (hs.Count >= 4 || h.Cards.Count != 2 || h.Cards[0].Face != h.Cards[1].Face)
+                            if (hs.Count >= Constants.Values.MaxSplitHands || h.Cards.Count != 2 || h.Cards[0].Face != h.Cards[1].Face)
                                 return ReturnErrorScore(GameScore.ValidEnum.Errors);
                             break;
 
@@ -191,7 +191,7 @@ namespace BlackjackStreakGame.Common
 
                     case GameAction.ActionType.Split: 
                         //Verify that we don't have too many split hands
-                        if (hs.Count >= 4)
+                        if (hs.Count >= Constants.Values.MaxSplitHands)
                             return ReturnErrorScore(GameScore.ValidEnum.Errors);
 
                         //Setup the second hand
