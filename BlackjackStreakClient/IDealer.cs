@@ -14,7 +14,7 @@ namespace BlackjackStreakClient
         public delegate void StartGameComplete();
         public delegate void RoundEndedHandler();
 
-        public abstract void StartGame(StartGameComplete callback, IDealer.ErrorHandler errorCallback, IDealer.RoundEndedHandler roundEndedCallback);
+        public abstract void StartGame(StartGameComplete callback, ErrorHandler errorCallback, RoundEndedHandler roundEndedCallback);
 
         public delegate void NewHandComplete(List<Card> cards, bool LetItRide);
         public abstract void NewHand(NewHandComplete callback, bool LetItRide);
@@ -32,7 +32,7 @@ namespace BlackjackStreakClient
         public abstract void NextSplitHand(NextSplitHandComplete callback);
 
         public delegate void EndGameComplete();
-        public abstract void EndGame(IDealer.EndGameComplete callback, bool CompletedFinalHand, List<Hand> DebugHands = null);
+        public abstract void EndGame(EndGameComplete callback, bool CompletedFinalHand, List<Hand> DebugHands = null);
 
         public delegate void ErrorHandler(Exception Error, HttpStatusCode status);
 

@@ -17,10 +17,10 @@ namespace BlackjackStreakPhone
         {
             for (int suitIdx = 0; suitIdx < 4; ++suitIdx)
             {
-                var suit = ((Card.SuitValue)(suitIdx)).ToString();
+                var suit = ((Card.SuitValue)suitIdx).ToString();
                 for (int faceIdx = 0; faceIdx < 13; ++faceIdx)
                 {
-                    var face = ((Card.FaceValue)(faceIdx)).ToString();
+                    var face = ((Card.FaceValue)faceIdx).ToString();
                     var uri = new System.Uri("/BlackjackStreakClient;component/Content/CardImages/" + face + "-" + suit + ".png", System.UriKind.Relative);
                     Bitmaps[suitIdx * 13 + faceIdx] = new BitmapImage(uri);
                     Bitmaps[suitIdx * 13 + faceIdx].CreateOptions = BitmapCreateOptions.BackgroundCreation;

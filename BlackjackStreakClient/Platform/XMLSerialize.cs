@@ -28,17 +28,13 @@ namespace BlackjackStreakClient.Platform
             XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
             ns.Add("", "");
 
-            XElement result = null;
-
             MemoryStream ms = new MemoryStream();
             XmlWriter xr = XmlWriter.Create(ms);
             xs.Serialize(xr, ob, ns);
             
             ms.Position = 0;
             XmlReader reader = XmlReader.Create(ms);
-            result = XElement.Load(reader);
-
-            return result;
+            return XElement.Load(reader);
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace BlackjackStreakClient.ServiceEndpoints
 {
     public class CurrentGameParametersEndpoint : ServiceEndpoint<CurrentGameParameters>
     {
-        public CurrentGameParametersEndpoint() : base("gameplay/parameters", ServiceEndpoint<CurrentGameParameters>.RequestType.GET)
+        public CurrentGameParametersEndpoint() : base("gameplay/parameters", RequestType.GET)
         {
         }
     }

@@ -7,7 +7,7 @@ namespace BlackjackStreakClient.ServiceEndpoints
 {
     public class GetPlayerAccountInfo : ServiceEndpoint<PlayerAccountInfo>
     {
-        public GetPlayerAccountInfo() : base("players/", ServiceEndpoint<PlayerAccountInfo>.RequestType.GET) { }
+        public GetPlayerAccountInfo() : base("players/", RequestType.GET) { }
 
         public override void Start(object context, string parameters = null)
         {

@@ -204,7 +204,7 @@ namespace BlackjackStreakClient.ServiceEndpoints
         public virtual void Start(object context, string parameters = null)
         {
             // Set the async handler appropriately (either for GET or POST.)
-            if (requestType == ServiceEndpoint<T>.RequestType.GET)
+            if (requestType == RequestType.GET)
             {
                 this.client.Client.DownloadStringCompleted -=
                     new DownloadStringCompletedEventHandler(client_DownloadStringCompleted);
@@ -245,7 +245,7 @@ namespace BlackjackStreakClient.ServiceEndpoints
             }
 
             // Set the async handler appropriately (either for GET or POST.)
-            if (requestType == ServiceEndpoint<T>.RequestType.GET)
+            if (requestType == RequestType.GET)
             {
                 this.client.Client.DownloadStringCompleted -=
                     new DownloadStringCompletedEventHandler(client_DownloadStringCompleted);

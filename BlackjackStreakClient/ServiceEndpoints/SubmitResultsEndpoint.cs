@@ -6,7 +6,7 @@ namespace BlackjackStreakClient.ServiceEndpoints
 {
     public class SubmitResultsEndpoint : ServiceEndpoint<GameStateInfo>
     {
-        public SubmitResultsEndpoint() : base("gameplay/results", ServiceEndpoint<GameStateInfo>.RequestType.INVOKE)
+        public SubmitResultsEndpoint() : base("gameplay/results", RequestType.INVOKE)
         {
         }
     }

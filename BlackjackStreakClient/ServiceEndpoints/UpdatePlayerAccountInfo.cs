@@ -6,7 +6,7 @@ namespace BlackjackStreakClient.ServiceEndpoints
 {
     public class UpdatePlayerAccountInfo : ServiceEndpoint<PlayerAccountInfo>
     {
-        public UpdatePlayerAccountInfo() : base("players/me/nickname/", ServiceEndpoint<PlayerAccountInfo>.RequestType.INVOKE) { }
+        public UpdatePlayerAccountInfo() : base("players/me/nickname/", RequestType.INVOKE) { }
 
         public override void Start(object context, string parameters = null)
         {
